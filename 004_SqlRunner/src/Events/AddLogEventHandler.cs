@@ -1,0 +1,9 @@
+using SQLServices.Log;
+
+namespace SqlRunner.Events
+{
+	/// <summary>
+	/// AddLog Event delegate
+	/// </summary>
+	public delegate void AddLogEventHandler(IItemLog itemLog);
+}

@@ -1,0 +1,7 @@
+namespace SqlRunner.Events
+{
+	/// <summary>
+	/// Summary description for ErrorScriptHandler.
+	/// </summary>
+	public delegate void ErrorScriptHandler();
+}

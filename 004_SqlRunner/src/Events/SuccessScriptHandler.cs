@@ -1,0 +1,7 @@
+namespace SqlRunner.Events
+{
+	/// <summary>
+	/// Summary description for SuccessScriptHandler.
+	/// </summary>
+	public delegate void SuccessScriptHandler();
+}
