@@ -5,7 +5,7 @@ using log4net;
 
 namespace SQLLog4net.Log
 {
-	public class Logger : SQLServices.Log.IAppLogger, SQLServices.Log.IEventLogger, SQLServices.Log.IMessageLogger
+	public class Logger : SQLServices.Log.IEventLogger, SQLServices.Log.IMessageLogger
 	{
 		private ArrayList _runList;
 		private SQLServices.Log.IPathItem _defaultPath;

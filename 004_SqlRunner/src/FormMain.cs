@@ -2018,7 +2018,7 @@ namespace SqlRunner
             string connManager = Enum.GetName(typeof(ConnectionMgrType), mode);
             // Every ConnectionMgrType name must contain "ConnMgr", or IndexOf returns -1 and
             // Substring throws. For example, "PessimisticConnMgr" becomes "Pessimistic" and
-            // "CommitOnlyConnMgr" becomes "CommitOnly".
+            // "CommitTransactionConnMgr" becomes "CommitTransaction".
             connManager = connManager.Substring(0, connManager.IndexOf("ConnMgr"));
             txtConnMgrMode.Text = "Connection Mgr: " + connManager;
         }
@@ -2035,12 +2035,12 @@ namespace SqlRunner
 
         private void mnuCommitMgr_Click(object sender, EventArgs e)
         {
-            setConnMgr(mnuCommitMgr, ConnectionMgrType.CommitOnlyConnMgr);
+            setConnMgr(mnuCommitMgr, ConnectionMgrType.CommitTransactionConnMgr);
         }
 
         private void mnuRollbackMgr_Click(object sender, EventArgs e)
         {
-            setConnMgr(mnuRollbackMgr, ConnectionMgrType.RollbackOnlyConnMgr);
+            setConnMgr(mnuRollbackMgr, ConnectionMgrType.RollbackTransactionConnMgr);
         }
         #endregion
         #endregion

@@ -11,5 +11,5 @@ namespace SQLServices.Log
     /// <summary>
     /// ALL is a filter value for queries, never the type of a single logged entry.
     /// </summary>
-    public enum EventType { OK, ERROR, ALL }
+    public enum EventType { Info, Error, ALL }
 }

@@ -17,6 +17,9 @@ namespace SQLServices.Log{
         Info =  ErrorBit | WarnBit | InfoBit,
 
         DebugBit =  1 << 3,
-        Debug = ErrorBit | WarnBit | InfoBit | DebugBit
+        Debug = ErrorBit | WarnBit | InfoBit | DebugBit,
+
+        ALL = Debug,
+        FATAL = Error
     }
 }

@@ -5,7 +5,7 @@ namespace SQLServices.TransMgr {
 	/// </summary>
 	public enum ConnectionMgrType {
 		OptimisticConnMgr			=	0x00,
-		PessimistConnMgr			=	0x01,
+		PessimisticConnMgr		=	0x01,
         StrictConnMgr				=   0x02,
 		CommitTransactionConnMgr	=	0x03,
 		RollbackTransactionConnMgr	=   0x04
