@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SQLRunner.Tests
+{
+    /// <summary>A server folder of the SQLite stand-in, with empty databases, removed on dispose.</summary>
+    public sealed class TempServer : IDisposable
+    {
+        public readonly string Path;
+
+        public TempServer(params string[] databases)
+        {
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "srv" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path);
+            foreach (string db in databases)
+                File.WriteAllBytes(System.IO.Path.Combine(Path, db + ".db"), new byte[0]);
+        }
+
+        /// <summary>Writes a file under the server folder and returns its full path.</summary>
+        public string Write(string relative, string text)
+        {
+            string file = System.IO.Path.Combine(Path, relative);
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+            File.WriteAllText(file, text);
+            return file;
+        }
+
+        public void Dispose()
+        {
+            Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+            try { Directory.Delete(Path, true); } catch (IOException) { }
+        }
+    }
+}
