@@ -4,6 +4,7 @@
 // transaction lasts across calls.
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -71,21 +72,44 @@ namespace SqlServerStub
             return SQLitePCL.raw.sqlite3_get_autocommit(Connection(databaseName).Handle) == 0 ? 1 : 0;
         }
 
-        /// <summary>Runs each batch (split at lines holding only GO); returns the last batch's first value.</summary>
-        public object Execute(string databaseName, string sql)
+        /// <summary>Runs each batch (split at lines holding only GO); returns the last batch's rows.</summary>
+        public DataTable Query(string databaseName, string sql)
         {
+            var table = new DataTable();
             if (TranCount.IsMatch(sql))
-                return GetTranCount(databaseName);
+            {
+                table.Columns.Add("", typeof(int));
+                table.Rows.Add(GetTranCount(databaseName));
+                return table;
+            }
             SqliteConnection connection = Connection(databaseName);
-            object result = null;
             foreach (string batch in GoLine.Split(sql).Where(b => b.Trim().Length > 0))
             {
+                table = new DataTable();
                 using (SqliteCommand command = connection.CreateCommand())
                 {
                     command.CommandText = batch;
-                    result = command.ExecuteScalar();
+                    using (SqliteDataReader reader = command.ExecuteReader())
+                    {
+                        for (int i = 0; i < reader.FieldCount; i++)
+                            table.Columns.Add(reader.GetName(i), typeof(object));
+                        var values = new object[reader.FieldCount];
+                        while (reader.Read())
+                        {
+                            reader.GetValues(values);
+                            table.Rows.Add(values);
+                        }
+                    }
                 }
             }
+            return table;
+        }
+
+        /// <summary>Runs the batches and returns the first value of the last batch, or null.</summary>
+        public object Execute(string databaseName, string sql)
+        {
+            DataTable table = Query(databaseName, sql);
+            object result = table.Rows.Count > 0 && table.Columns.Count > 0 ? table.Rows[0][0] : null;
             return result is DBNull ? null : result;
         }
 

@@ -39,9 +39,7 @@ namespace SQLRunner.Tests
                 db.Execute("CREATE TABLE item (name TEXT)\nGO\nINSERT INTO item VALUES ('a');\nINSERT INTO item VALUES ('b')\n go \n");
                 Assert.Same(db, conn.GetDatabase());
 
-                var ctx = new ServerConnection(server.Path) { DatabaseName = "shop" };
-                Assert.Equal(2L, ctx.ExecuteScalar("SELECT COUNT(*) FROM item"));
-                ctx.Disconnect();
+                Assert.Equal("a,b", server.Scalar("shop", "SELECT group_concat(name) FROM item"));
                 conn.Disconnect();
             }
         }

@@ -28,6 +28,19 @@ namespace SQLRunner.Tests
             return file;
         }
 
+        /// <summary>Reads one value from a database straight through SQLite.</summary>
+        public object Scalar(string database, string sql)
+        {
+            SQLitePCL.Batteries_V2.Init();
+            using (var conn = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + System.IO.Path.Combine(Path, database + ".db") + ";Pooling=False"))
+            {
+                conn.Open();
+                var cmd = conn.CreateCommand();
+                cmd.CommandText = sql;
+                return cmd.ExecuteScalar();
+            }
+        }
+
         public void Dispose()
         {
             Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();

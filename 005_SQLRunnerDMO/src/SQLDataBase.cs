@@ -104,6 +104,19 @@ namespace SQLRunnerDMO
       _dmoDatabase.ExecuteImmediate(setToken, SQLDMO_EXEC_TYPE.SQLDMOExec_Default, setToken.Length);
     }
 
+    /// <summary>
+    /// Returns the server's message only for failures raised by SQL-DMO (COM errors); otherwise
+    /// null.
+    /// </summary>
+    public string ParseException(Exception exception)
+    {
+      if (exception is System.Runtime.InteropServices.COMException)
+      {
+        return exception.Message;
+      }
+      return null;
+    }
+
     #endregion
   }
 }
