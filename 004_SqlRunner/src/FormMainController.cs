@@ -259,7 +259,6 @@ namespace SqlRunner
 		{
 			FormInstance.BeginInvoke(scriptErrorEvent);
 			FormInstance.BeginInvoke(scriptRunEvent);
-			ServiceContainer.EventLogger.AddError(e.FileName, e.ErrorMsg);
 			// The args array wraps the value returned by AddError so BeginInvoke hands it to
 			// addLog as its single argument.
 			object[] args = new object[] {ServiceContainer.EventLogger.AddError(e.FileName, e.ErrorMsg)};
