@@ -16,6 +16,12 @@ namespace Microsoft.SqlServer.Management.Common
         public ExecutionFailureException(string message, Exception innerException) : base(message, innerException) { }
     }
 
+    /// <summary>Thrown where the server (folder) or the database cannot be reached.</summary>
+    public class ConnectionFailureException : Exception
+    {
+        public ConnectionFailureException(string message, Exception innerException) : base(message, innerException) { }
+    }
+
     public class ServerConnection
     {
         internal readonly SqliteServer Server;
@@ -54,6 +60,10 @@ namespace Microsoft.SqlServer.Management.Common
             try
             {
                 return call();
+            }
+            catch (InvalidOperationException e)
+            {
+                throw new ConnectionFailureException(e.Message, e);
             }
             catch (Exception e) when (!(e is ExecutionFailureException))
             {

@@ -25,7 +25,7 @@ namespace SQLRunner.Tests
         {
             var conn = new SqlServerSmo();
             conn.OpenConnection(Path.Combine(Path.GetTempPath(), "no-such-server-" + Guid.NewGuid()), "sa", "pwd", false);
-            Assert.Throws<ExecutionFailureException>(() => conn.ListOfDatabases());
+            Assert.Throws<ConnectionFailureException>(() => conn.ListOfDatabases());
         }
 
         [Fact]
@@ -72,7 +72,7 @@ namespace SQLRunner.Tests
                 var e = Assert.Throws<ExecutionFailureException>(() => db.Execute("SELECT * FROM missing_table"));
                 Assert.Contains("no such table: missing_table", e.InnerException.Message);
                 Assert.Null(db.ParseException(e));
-                Assert.Throws<ExecutionFailureException>(() => conn.GetDatabase("nodb").Execute("SELECT 1"));
+                Assert.Throws<ConnectionFailureException>(() => conn.GetDatabase("nodb").Execute("SELECT 1"));
                 conn.Disconnect();
             }
         }
