@@ -57,13 +57,7 @@ namespace SQLRunnerLib.Runners
 
 		public string ParseException(Exception exception)
 		{
-			string message = Database.ParseException(exception);
-			if (message != null) return message;
-			while (exception.InnerException != null)
-			{
-				exception = exception.InnerException;
-			}
-			return exception.Message;
+			return Database.ParseException(exception) ?? exception.GetBaseException().Message;
 		}
 
 		protected void EndIfOpen(string statement)
