@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Threading;
 using SqlServerStub;
 
 namespace Microsoft.SqlServer.Management.Common
@@ -65,7 +66,7 @@ namespace Microsoft.SqlServer.Management.Common
             {
                 throw new ConnectionFailureException(e.Message, e);
             }
-            catch (Exception e) when (!(e is ExecutionFailureException))
+            catch (Exception e) when (!(e is ExecutionFailureException || e is ThreadAbortException))
             {
                 throw new ExecutionFailureException("An exception occurred while executing a Transact-SQL statement or batch.", e);
             }

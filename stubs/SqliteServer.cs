@@ -99,6 +99,8 @@ namespace SqlServerStub
                             reader.GetValues(values);
                             table.Rows.Add(values);
                         }
+                        // The batch's later statements run as their results are read, so their errors are raised.
+                        while (reader.NextResult()) { }
                     }
                 }
             }

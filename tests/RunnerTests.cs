@@ -123,6 +123,23 @@ namespace SQLRunner.Tests
         }
 
         [Fact]
+        public void OptimisticRollsBackWhatAFailingScriptLeftOpen()
+        {
+            using (var server = new TempServer("db"))
+            {
+                var project = MakeProject(server);
+                server.Write(@"scripts/f1/1.sql", "BEGIN TRANSACTION;\nINSERT INTO t VALUES (NULL);");
+                var runner = ServiceContainer.CreateRunner(project);
+                runner.ConnectionMgrType = ConnectionMgrType.OptimisticConnMgr;
+
+                var events = Run(runner);
+                Assert.Equal(new[] { "ok 3.sql", "ok 4.sql" }, events.Where(e => e.StartsWith("ok ")));
+                ServiceContainer.SQLConnection.Disconnect();
+                Assert.Equal("b,c,d", server.Scalar("db", "SELECT group_concat(v) FROM (SELECT v FROM t ORDER BY v)"));
+            }
+        }
+
+        [Fact]
         public void RunWithoutAnOpenDatabaseFinishesAsCancelled()
         {
             ServiceContainer.SQLConnection.OpenConnection(".", null, null, true);

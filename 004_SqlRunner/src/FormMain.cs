@@ -1505,8 +1505,8 @@ namespace SqlRunner
                     "Save Project", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            // A project with no path, or whose file no longer exists, falls through to Save As.
-            if (controller.Project.FileFullPath().Equals(string.Empty)
+            // No project yet, a project with no path, or one whose file no longer exists, falls through to Save As.
+            if (controller.Project == null || controller.Project.FileFullPath().Equals(string.Empty)
                 || !File.Exists(controller.Project.FileFullPath()))
             {
                 this.mnuSaveAs_Click(sender, e);

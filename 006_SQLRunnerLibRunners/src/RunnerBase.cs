@@ -53,7 +53,8 @@ namespace SQLRunnerLib.Runners
         public ConnectionMgrType ConnectionMgrType { get; set; }
 
         /// <summary>
-        /// For a thread of its own: a failure to start the run ends it as cancelled.
+        /// For a thread of its own: a failure to start the run ends it as cancelled; an aborted
+        /// thread just ends, with no events.
         /// </summary>
         public void RunScriptsAsync()
         {
@@ -61,7 +62,7 @@ namespace SQLRunnerLib.Runners
             {
                 RunScripts();
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is ThreadAbortException))
             {
                 ServiceContainer.Logger.LogMessage("Runner failed: " + e, MsgLevel.Error);
                 OnProgress("The scripts could not be run: {0}", e.Message);
@@ -128,7 +129,7 @@ namespace SQLRunnerLib.Runners
                     {
                         throw;
                     }
-                    catch (Exception e)
+                    catch (Exception e) when (!(e is ThreadAbortException))
                     {
                         if (ScriptExecError != null) ScriptExecError(this, new ScriptExecutionErrorEventArgs(file.Name, manager.ParseException(e)));
                         if (manager.StopOnError)

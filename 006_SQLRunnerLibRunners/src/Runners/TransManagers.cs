@@ -83,7 +83,8 @@ namespace SQLRunnerLib.Runners
 	}
 
 	/// <summary>
-	/// No transaction: each script runs on its own; a failure does not stop the run.
+	/// No transaction: each script runs on its own; a failure does not stop the run, and rolls
+	/// back a transaction the failing script left open.
 	/// </summary>
 	public class OptimisticTransManager : TransManager
 	{
@@ -91,7 +92,15 @@ namespace SQLRunnerLib.Runners
 
 		public override void ExecuteSQL(string sqlStmt)
 		{
-			Database.Execute(sqlStmt);
+			try
+			{
+				Database.Execute(sqlStmt);
+			}
+			catch
+			{
+				Cancel();
+				throw;
+			}
 			CheckTranCount(0);
 		}
 	}
