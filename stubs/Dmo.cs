@@ -96,7 +96,7 @@ namespace SQLDMO
 
         public Database2 Item(object index, object owner)
         {
-            string name = index as string ?? (string)_names[Convert.ToInt32(index) - 1];
+            string name = (string)index;
             if (!_names.Contains(name))
                 throw new COMException(string.Format("[SQL-DMO]The name '{0}' was not found in the Databases collection.", name));
             return new Database2(_server, name);

@@ -45,10 +45,9 @@ namespace Microsoft.SqlServer.Management.Common
             Server.Close();
         }
 
-        public int ExecuteNonQuery(string sqlCommand)
+        public void ExecuteNonQuery(string sqlCommand)
         {
             Run(() => Server.Execute(DatabaseName, sqlCommand));
-            return -1;
         }
 
         public object ExecuteScalar(string sqlCommand)

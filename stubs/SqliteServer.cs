@@ -57,8 +57,8 @@ namespace SqlServerStub
                 return _connection;
             CheckServer();
             Close();
-            string source = string.IsNullOrEmpty(databaseName) ? ":memory:" : Path.Combine(_folder, databaseName + ".db");
-            if (!string.IsNullOrEmpty(databaseName) && !File.Exists(source))
+            string source = Path.Combine(_folder, databaseName + ".db");
+            if (!File.Exists(source))
                 throw new InvalidOperationException(string.Format("Cannot open database \"{0}\" requested by the login.", databaseName));
             var connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = source, Pooling = false }.ToString());
             connection.Open();

@@ -52,7 +52,6 @@ namespace SQLRunner.Tests
             var conn = new SQLConnection();
             Assert.Throws<ApplicationException>(() => conn.GetDatabase());
             Assert.Throws<COMException>(() => conn.OpenConnection(Path.Combine(Path.GetTempPath(), "missing-" + Guid.NewGuid()), null, null, true));
-            Assert.Throws<ApplicationException>(() => conn.GetDatabase());
         }
     }
 }

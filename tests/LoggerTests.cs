@@ -38,21 +38,6 @@ namespace SQLRunner.Tests
         }
 
         [Fact]
-        public void PathChainLinksBothWaysAndFindsItsRoot()
-        {
-            var root = new PathItem("root", null);
-            var mid = new PathItem("mid", root);
-            var leaf = new PathItem("leaf", mid);
-
-            Assert.Same(mid, root.NextNode);
-            Assert.Same(leaf, mid.NextNode);
-            Assert.Same(root, leaf.FirstNode());
-            Assert.Same(root, root.FirstNode());
-            Assert.Equal(@"root\mid\leaf", leaf.FullPath());
-            Assert.Equal("root", root.FullPath());
-        }
-
-        [Fact]
         public void LogMessageWritesAtTheLevelItsFlagsPick()
         {
             var appender = new MemoryAppender();

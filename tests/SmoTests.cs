@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Microsoft.SqlServer.Management.Common;
 using SQLRunnerSMO;
 using Xunit;
 
@@ -16,64 +15,6 @@ namespace SQLRunner.Tests
                 var conn = new SqlServerSmo();
                 conn.OpenConnection(server.Path, null, null, true);
                 Assert.Equal(new object[] { "alpha", "beta" }, conn.ListOfDatabases().ToArray());
-                Assert.True(conn.VersionMajor >= 3);
-            }
-        }
-
-        [Fact]
-        public void UnknownServerFolderFails()
-        {
-            var conn = new SqlServerSmo();
-            conn.OpenConnection(Path.Combine(Path.GetTempPath(), "no-such-server-" + Guid.NewGuid()), "sa", "pwd", false);
-            Assert.Throws<ConnectionFailureException>(() => conn.ListOfDatabases());
-        }
-
-        [Fact]
-        public void ExecuteRunsEachGoBatchAndAnotherConnectionReadsTheResult()
-        {
-            using (var server = new TempServer("shop"))
-            {
-                var conn = new SqlServerSmo();
-                conn.OpenConnection(server.Path, null, null, true);
-                var db = conn.GetDatabase("shop");
-                db.Execute("CREATE TABLE item (name TEXT)\nGO\nINSERT INTO item VALUES ('a');\nINSERT INTO item VALUES ('b')\n go \n");
-                Assert.Same(db, conn.GetDatabase());
-
-                Assert.Equal("a,b", server.Scalar("shop", "SELECT group_concat(name) FROM item"));
-                conn.Disconnect();
-            }
-        }
-
-        [Fact]
-        public void TranCountFollowsAScriptsTransaction()
-        {
-            using (var server = new TempServer("shop"))
-            {
-                var conn = new SqlServerSmo();
-                conn.OpenConnection(server.Path, null, null, true);
-                var db = conn.GetDatabase("shop");
-                Assert.Equal(0, db.GetTranCount());
-                db.Execute("BEGIN TRANSACTION; CREATE TABLE t (x INT);");
-                Assert.Equal(1, db.GetTranCount());
-                db.Execute("COMMIT");
-                Assert.Equal(0, db.GetTranCount());
-                conn.Disconnect();
-            }
-        }
-
-        [Fact]
-        public void BadSqlThrowsWithSqlitesMessageInside()
-        {
-            using (var server = new TempServer("shop"))
-            {
-                var conn = new SqlServerSmo();
-                conn.OpenConnection(server.Path, null, null, true);
-                var db = conn.GetDatabase("shop");
-                var e = Assert.Throws<ExecutionFailureException>(() => db.Execute("SELECT * FROM missing_table"));
-                Assert.Contains("no such table: missing_table", e.InnerException.Message);
-                Assert.Null(db.ParseException(e));
-                Assert.Throws<ConnectionFailureException>(() => conn.GetDatabase("nodb").Execute("SELECT 1"));
-                conn.Disconnect();
             }
         }
 

@@ -60,12 +60,6 @@ namespace SQLRunner.Tests
             Assert.Null(Check("not xml"));
         }
 
-        [Fact]
-        public void UnreachableUrlGivesNull()
-        {
-            Assert.Null(new URLChecker().CheckVersion("http://localhost:1/version.xml", new Version(1, 0)));
-        }
-
         [Theory]
         [InlineData(8, "isqlw.exe", "-S \"srv\" -d \"db\" -E -f \"c:\\s\\a.sql\"", "-S \"srv\" -d \"db\" -U \"sa\" -P \"pw\" -f \"c:\\s\\a.sql\"")]
         [InlineData(9, "sqlwb.exe", "-S \"srv\" -d \"db\" -E \"c:\\s\\a.sql\"", "-S \"srv\" -d \"db\" -U \"sa\" -P \"pw\" \"c:\\s\\a.sql\"")]

@@ -23,7 +23,6 @@ namespace SQLRunner
 			lstServers.SetBounds(12, 12, 276, 170);
 			lstServers.Items.AddRange(servers.ToArray());
 			if (lstServers.Items.Count > 0) lstServers.SelectedIndex = 0;
-			lstServers.DoubleClick += delegate { if (lstServers.SelectedItem != null) DialogResult = DialogResult.OK; };
 
 			Button ok = new Button();
 			ok.Text = "OK";
