@@ -25,6 +25,12 @@ namespace SQLRunner.Tests
                 Assert.Equal(1, db.GetTranCount());
                 db.Execute("COMMIT");
                 Assert.Equal(0, db.GetTranCount());
+                using (var other = new TempServer("shop"))
+                {
+                    conn.OpenConnection(other.Path, null, null, true);
+                    conn.GetDatabase("shop").Execute("CREATE TABLE moved (n INT)");
+                    Assert.Equal(0L, other.Scalar("shop", "SELECT count(*) FROM moved"));
+                }
                 conn.Dispose();
                 Assert.Equal("a,b", server.Scalar("shop", "SELECT group_concat(name) FROM item"));
             }

@@ -977,7 +977,7 @@ namespace SqlRunner
             FileInfo fInfo = new FileInfo(propsName);
             if (fInfo.Exists)
             {
-                AppSettings = RunnerSettings.Deserialize(fInfo.Name);
+                AppSettings = RunnerSettings.Deserialize(fInfo.FullName);
                 //Setting default SQL Server Name.
                 RunnerProperties point = AppSettings.FindSetPropertiesByKeyField(AppSettings.defaultProperties);
                 RunnerProperty prop = point.FindProperty("servername");

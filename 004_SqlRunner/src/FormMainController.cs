@@ -103,11 +103,10 @@ namespace SqlRunner
 		public RunnerProperties ReadProperties(FileSystemInfo file)
 		{
 			XmlSerializer ser = new XmlSerializer(typeof(RunnerProperties));
-			// The stream is not closed if Deserialize throws.
-			FileStream fs = new FileStream(file.FullName, FileMode.Open);
-			RunnerProperties properties = (RunnerProperties)ser.Deserialize(fs);
-			fs.Close();
-			return properties;
+			using (FileStream fs = new FileStream(file.FullName, FileMode.Open))
+			{
+				return (RunnerProperties)ser.Deserialize(fs);
+			}
 		}
 
 		public void WriteProperties(RunnerSettings runnerSettings, string serverName, string databaseName, 

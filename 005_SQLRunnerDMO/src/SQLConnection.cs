@@ -93,7 +93,7 @@ namespace SQLRunnerDMO
     }
 
     /// <summary>
-    /// Only returns a database that an earlier call with a name has created.
+    /// Only returns a database that an earlier call with a name has created since the last connect.
     /// </summary>
     public ISQLDBConn GetDatabase()
     {
@@ -117,6 +117,7 @@ namespace SQLRunnerDMO
         _sqlServer.DisConnect();
         _sqlServer.Close();
         _sqlServer = null;
+        _database = null;
       }
     }
 
