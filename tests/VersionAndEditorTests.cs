@@ -55,7 +55,7 @@ namespace SQLRunner.Tests
             Assert.Equal("http://localhost/sqlrunner.msi", newer.MsiUrl);
             Assert.Equal("Get it", newer.LinkText);
             Assert.True(newer.Version.CompareTo(running) > 0);
-            Assert.Equal(new Version(1, 2, 0, 0), AppVersion.TransforToSystemVersion(newer.Version));
+            Assert.Equal(new Version(1, 2, 0, 0), AppVersion.TransformToSystemVersion(newer.Version));
             Assert.Equal(0, Check(Document("1.0.0.0")).Version.CompareTo(running));
             Assert.Null(Check("not xml"));
         }

@@ -33,7 +33,7 @@ namespace SQLLog4net.Log
 			return result;
 		}
 
-		#region IAppLogger Members
+		#region IEventLogger Members
 
 		public SQLServices.Log.IItemLog AddError(string name, string error)
 		{

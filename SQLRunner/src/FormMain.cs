@@ -37,18 +37,18 @@ namespace SqlRunner
         private System.Windows.Forms.StatusBarPanel txtTotal;
         private System.Windows.Forms.StatusBarPanel txtTotalErrors;
         private System.Windows.Forms.StatusBarPanel txtElapsedTime;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lblServer;
         private System.Windows.Forms.GroupBox grpDB;
         private System.Windows.Forms.GroupBox grpUser;
         private System.Windows.Forms.TextBox txtPwd;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lblPassword;
         private System.Windows.Forms.TextBox txtUser;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lblUser;
         private System.Windows.Forms.CheckBox chkTrusted;
         private System.Windows.Forms.GroupBox grpLogin;
         private System.Windows.Forms.Button btOpenDB;
         private System.Windows.Forms.ComboBox cmbDatabases;
-        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label lblDatabase;
         private System.Windows.Forms.Button btnConn;
         private System.Windows.Forms.GroupBox grpSQLPath;
         private System.Windows.Forms.Button btnFolder;
@@ -60,7 +60,7 @@ namespace SqlRunner
         private System.Windows.Forms.MainMenu mnuMain;
         private System.Windows.Forms.MenuItem mnuFile;
         private System.Windows.Forms.MenuItem mnuReset;
-        private System.Windows.Forms.MenuItem menuItem3;
+        private System.Windows.Forms.MenuItem mnuSeparatorExit;
         private System.Windows.Forms.MenuItem mnuExit;
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.CheckedListBox lstFolders;
@@ -79,18 +79,18 @@ namespace SqlRunner
         private System.Windows.Forms.ProgressBar progressBar;
         private readonly SqlRunner.controls.TimerExtended timerExecution;
         private System.Windows.Forms.ComboBox cmbServer;
-        private System.Windows.Forms.MenuItem menuItem1;
-        private System.Windows.Forms.MenuItem menuItem2;
+        private System.Windows.Forms.MenuItem mnuHelp;
+        private System.Windows.Forms.MenuItem mnuAbout;
         private System.Windows.Forms.Button btnAbort;
         private System.Windows.Forms.MenuItem mnuOpen;
         private System.Windows.Forms.MenuItem mnuSave;
         private System.Windows.Forms.MenuItem mnuSaveAs;
-        private System.Windows.Forms.MenuItem menuItem6;
+        private System.Windows.Forms.MenuItem mnuSeparatorSave;
         private System.Windows.Forms.OpenFileDialog openFile;
         private System.Windows.Forms.SaveFileDialog saveFile;
         #endregion
 
-        #region Enum Decalartions
+        #region Enum Declarations
         /// <summary>
         /// Icon to assign to nodes.
         /// </summary>
@@ -123,7 +123,7 @@ namespace SqlRunner
         }
         #endregion
 
-        #region class member delcaration
+        #region class member declaration
         static private frmSplash splashForm;
         static private frmCheckNewVersion checkVersionForm;
 
@@ -151,7 +151,7 @@ namespace SqlRunner
         private System.Windows.Forms.MenuItem mnuCommitMgr;
         private System.Windows.Forms.MenuItem mnuRollbackMgr;
         private System.Windows.Forms.StatusBarPanel txtConnMgrMode;
-        private System.Windows.Forms.Button bntSearch;
+        private System.Windows.Forms.Button btnSearch;
         private ConnectionMgrType _connMgrType = ConnectionMgrType.PessimisticConnMgr;
         #endregion
 
@@ -231,7 +231,7 @@ namespace SqlRunner
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormMain));
             this.fBrowser = new System.Windows.Forms.FolderBrowserDialog();
             this.grpDB = new System.Windows.Forms.GroupBox();
-            this.label4 = new System.Windows.Forms.Label();
+            this.lblDatabase = new System.Windows.Forms.Label();
             this.cmbDatabases = new System.Windows.Forms.ComboBox();
             this.btOpenDB = new System.Windows.Forms.Button();
             this.stsBar = new System.Windows.Forms.StatusBar();
@@ -246,10 +246,10 @@ namespace SqlRunner
             this.chkTrusted = new System.Windows.Forms.CheckBox();
             this.grpUser = new System.Windows.Forms.GroupBox();
             this.txtPwd = new System.Windows.Forms.TextBox();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lblPassword = new System.Windows.Forms.Label();
             this.txtUser = new System.Windows.Forms.TextBox();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblUser = new System.Windows.Forms.Label();
+            this.lblServer = new System.Windows.Forms.Label();
             this.grpSQLPath = new System.Windows.Forms.GroupBox();
             this.btnDown = new System.Windows.Forms.Button();
             this.btnUp = new System.Windows.Forms.Button();
@@ -273,9 +273,9 @@ namespace SqlRunner
             this.mnuOpen = new System.Windows.Forms.MenuItem();
             this.mnuSave = new System.Windows.Forms.MenuItem();
             this.mnuSaveAs = new System.Windows.Forms.MenuItem();
-            this.menuItem6 = new System.Windows.Forms.MenuItem();
+            this.mnuSeparatorSave = new System.Windows.Forms.MenuItem();
             this.mnuReset = new System.Windows.Forms.MenuItem();
-            this.menuItem3 = new System.Windows.Forms.MenuItem();
+            this.mnuSeparatorExit = new System.Windows.Forms.MenuItem();
             this.mnuExit = new System.Windows.Forms.MenuItem();
             this.mnuConnMgr = new System.Windows.Forms.MenuItem();
             this.mnuOptimisticMgr = new System.Windows.Forms.MenuItem();
@@ -283,8 +283,8 @@ namespace SqlRunner
             this.mnuStrictMgr = new System.Windows.Forms.MenuItem();
             this.mnuCommitMgr = new System.Windows.Forms.MenuItem();
             this.mnuRollbackMgr = new System.Windows.Forms.MenuItem();
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
+            this.mnuHelp = new System.Windows.Forms.MenuItem();
+            this.mnuAbout = new System.Windows.Forms.MenuItem();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.btnSQL = new System.Windows.Forms.Button();
             this.grpEvent = new System.Windows.Forms.GroupBox();
@@ -292,7 +292,7 @@ namespace SqlRunner
             this.txtEventName = new System.Windows.Forms.TextBox();
             this.openFile = new System.Windows.Forms.OpenFileDialog();
             this.saveFile = new System.Windows.Forms.SaveFileDialog();
-            this.bntSearch = new System.Windows.Forms.Button();
+            this.btnSearch = new System.Windows.Forms.Button();
             this.grpDB.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.txtComment)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.txtConnMgrMode)).BeginInit();
@@ -316,7 +316,7 @@ namespace SqlRunner
             // 
             // grpDB
             // 
-            this.grpDB.Controls.Add(this.label4);
+            this.grpDB.Controls.Add(this.lblDatabase);
             this.grpDB.Controls.Add(this.cmbDatabases);
             this.grpDB.Controls.Add(this.btOpenDB);
             this.grpDB.Dock = System.Windows.Forms.DockStyle.Top;
@@ -329,13 +329,13 @@ namespace SqlRunner
             this.grpDB.TabStop = false;
             this.grpDB.Text = "SQL Database";
             // 
-            // label4
+            // lblDatabase
             // 
-            this.label4.Location = new System.Drawing.Point(8, 24);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(96, 24);
-            this.label4.TabIndex = 15;
-            this.label4.Text = "&DB name:";
+            this.lblDatabase.Location = new System.Drawing.Point(8, 24);
+            this.lblDatabase.Name = "lblDatabase";
+            this.lblDatabase.Size = new System.Drawing.Size(96, 24);
+            this.lblDatabase.TabIndex = 15;
+            this.lblDatabase.Text = "&DB name:";
             // 
             // cmbDatabases
             // 
@@ -409,11 +409,11 @@ namespace SqlRunner
             // grpLogin
             // 
             this.grpLogin.Controls.Add(this.cmbServer);
-            this.grpLogin.Controls.Add(this.bntSearch);
+            this.grpLogin.Controls.Add(this.btnSearch);
             this.grpLogin.Controls.Add(this.btnConn);
             this.grpLogin.Controls.Add(this.chkTrusted);
             this.grpLogin.Controls.Add(this.grpUser);
-            this.grpLogin.Controls.Add(this.label1);
+            this.grpLogin.Controls.Add(this.lblServer);
             this.grpLogin.Dock = System.Windows.Forms.DockStyle.Top;
             this.grpLogin.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.grpLogin.Location = new System.Drawing.Point(0, 0);
@@ -460,9 +460,9 @@ namespace SqlRunner
             // grpUser
             // 
             this.grpUser.Controls.Add(this.txtPwd);
-            this.grpUser.Controls.Add(this.label3);
+            this.grpUser.Controls.Add(this.lblPassword);
             this.grpUser.Controls.Add(this.txtUser);
-            this.grpUser.Controls.Add(this.label2);
+            this.grpUser.Controls.Add(this.lblUser);
             this.grpUser.Enabled = false;
             this.grpUser.FlatStyle = System.Windows.Forms.FlatStyle.System;
             this.grpUser.Location = new System.Drawing.Point(280, 16);
@@ -481,13 +481,13 @@ namespace SqlRunner
             this.txtPwd.TabIndex = 10;
             this.toolTip.SetToolTip(this.txtPwd, "Password for selected SQL user");
             // 
-            // label3
+            // lblPassword
             // 
-            this.label3.Location = new System.Drawing.Point(8, 44);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(64, 24);
-            this.label3.TabIndex = 9;
-            this.label3.Text = "User &pwd:";
+            this.lblPassword.Location = new System.Drawing.Point(8, 44);
+            this.lblPassword.Name = "lblPassword";
+            this.lblPassword.Size = new System.Drawing.Size(64, 24);
+            this.lblPassword.TabIndex = 9;
+            this.lblPassword.Text = "User &pwd:";
             // 
             // txtUser
             // 
@@ -497,21 +497,21 @@ namespace SqlRunner
             this.txtUser.TabIndex = 8;
             this.toolTip.SetToolTip(this.txtUser, "SQL user name");
             // 
-            // label2
+            // lblUser
             // 
-            this.label2.Location = new System.Drawing.Point(8, 20);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(64, 24);
-            this.label2.TabIndex = 7;
-            this.label2.Text = "&User name:";
+            this.lblUser.Location = new System.Drawing.Point(8, 20);
+            this.lblUser.Name = "lblUser";
+            this.lblUser.Size = new System.Drawing.Size(64, 24);
+            this.lblUser.TabIndex = 7;
+            this.lblUser.Text = "&User name:";
             // 
-            // label1
+            // lblServer
             // 
-            this.label1.Location = new System.Drawing.Point(8, 24);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(96, 24);
-            this.label1.TabIndex = 2;
-            this.label1.Text = "&Server name:";
+            this.lblServer.Location = new System.Drawing.Point(8, 24);
+            this.lblServer.Name = "lblServer";
+            this.lblServer.Size = new System.Drawing.Size(96, 24);
+            this.lblServer.TabIndex = 2;
+            this.lblServer.Text = "&Server name:";
             // 
             // grpSQLPath
             // 
@@ -720,7 +720,7 @@ namespace SqlRunner
             this.mnuMain.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.mnuFile,
             this.mnuConnMgr,
-            this.menuItem1});
+            this.mnuHelp});
             // 
             // mnuFile
             // 
@@ -730,9 +730,9 @@ namespace SqlRunner
             this.mnuOpen,
             this.mnuSave,
             this.mnuSaveAs,
-            this.menuItem6,
+            this.mnuSeparatorSave,
             this.mnuReset,
-            this.menuItem3,
+            this.mnuSeparatorExit,
             this.mnuExit});
             this.mnuFile.Text = "&File";
             // 
@@ -765,10 +765,10 @@ namespace SqlRunner
             this.mnuSaveAs.Text = "Save &As";
             this.mnuSaveAs.Click += new System.EventHandler(this.mnuSaveAs_Click);
             // 
-            // menuItem6
+            // mnuSeparatorSave
             // 
-            this.menuItem6.Index = 4;
-            this.menuItem6.Text = "-";
+            this.mnuSeparatorSave.Index = 4;
+            this.mnuSeparatorSave.Text = "-";
             // 
             // mnuReset
             // 
@@ -777,10 +777,10 @@ namespace SqlRunner
             this.mnuReset.Text = "&Reset Connection";
             this.mnuReset.Click += new System.EventHandler(this.mnuReset_Click);
             // 
-            // menuItem3
+            // mnuSeparatorExit
             // 
-            this.menuItem3.Index = 6;
-            this.menuItem3.Text = "-";
+            this.mnuSeparatorExit.Index = 6;
+            this.mnuSeparatorExit.Text = "-";
             // 
             // mnuExit
             // 
@@ -830,18 +830,18 @@ namespace SqlRunner
             this.mnuRollbackMgr.Text = "Rollback Transaction";
             this.mnuRollbackMgr.Click += new System.EventHandler(this.mnuRollbackMgr_Click);
             // 
-            // menuItem1
+            // mnuHelp
             // 
-            this.menuItem1.Index = 2;
-            this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem2});
-            this.menuItem1.Text = "&Help";
+            this.mnuHelp.Index = 2;
+            this.mnuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.mnuAbout});
+            this.mnuHelp.Text = "&Help";
             // 
-            // menuItem2
+            // mnuAbout
             // 
-            this.menuItem2.Index = 0;
-            this.menuItem2.Text = "&About";
-            this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+            this.mnuAbout.Index = 0;
+            this.mnuAbout.Text = "&About";
+            this.mnuAbout.Click += new System.EventHandler(this.mnuAbout_Click);
             // 
             // toolTip
             // 
@@ -896,16 +896,16 @@ namespace SqlRunner
             this.txtEventName.Size = new System.Drawing.Size(181, 20);
             this.txtEventName.TabIndex = 0;
             // 
-            // bntSearch
+            // btnSearch
             // 
-            this.bntSearch.Anchor = System.Windows.Forms.AnchorStyles.Right;
-            this.bntSearch.FlatStyle = System.Windows.Forms.FlatStyle.System;
-            this.bntSearch.Location = new System.Drawing.Point(144, 57);
-            this.bntSearch.Name = "bntSearch";
-            this.bntSearch.Size = new System.Drawing.Size(128, 24);
-            this.bntSearch.TabIndex = 11;
-            this.bntSearch.Text = "&Search for SQL Servers";
-            this.bntSearch.Click += new System.EventHandler(this.bntSearch_Click);
+            this.btnSearch.Anchor = System.Windows.Forms.AnchorStyles.Right;
+            this.btnSearch.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.btnSearch.Location = new System.Drawing.Point(144, 57);
+            this.btnSearch.Name = "btnSearch";
+            this.btnSearch.Size = new System.Drawing.Size(128, 24);
+            this.btnSearch.TabIndex = 11;
+            this.btnSearch.Text = "&Search for SQL Servers";
+            this.btnSearch.Click += new System.EventHandler(this.btnSearch_Click);
             // 
             // FormMain
             // 
@@ -973,23 +973,23 @@ namespace SqlRunner
             stsBar.ShowPanels = true;
             this.Text = "SQL Server Runner - [" + this.ProductVersion + "]";
             //Read configurations
-            string propsName = ConfigurationSettings.AppSettings.Get("RunnerPropertiesFile").ToString();
+            string propsName = ConfigurationSettings.AppSettings.Get("RunnerPropertiesFile");
             FileInfo fInfo = new FileInfo(propsName);
             if (fInfo.Exists)
             {
                 AppSettings = RunnerSettings.Deserialize(fInfo.FullName);
                 //Setting default SQL Server Name.
-                RunnerProperties point = AppSettings.FindSetPropertiesByKeyField(AppSettings.defaultProperties);
-                RunnerProperty prop = point.FindProperty("servername");
+                RunnerProperties defaultSet = AppSettings.FindSetPropertiesByKeyField(AppSettings.defaultProperties);
+                RunnerProperty prop = defaultSet.FindProperty("servername");
                 if (prop != null)
                 {
                     cmbServer.Text = prop.value;
                     // A non-empty saved uid selects SQL login and fills the user name. A missing
                     // or empty uid selects a trusted connection.
-                    if (point.FindProperty("uid") != null && !point.FindProperty("uid").value.Equals(string.Empty))
+                    if (defaultSet.FindProperty("uid") != null && !defaultSet.FindProperty("uid").value.Equals(string.Empty))
                     {
                         chkTrusted.Checked = false;
-                        txtUser.Text = point.FindProperty("uid").value;
+                        txtUser.Text = defaultSet.FindProperty("uid").value;
                     }
                     else
                     {
@@ -1047,7 +1047,7 @@ namespace SqlRunner
         /// </summary>
         /// <param name="sender">The object that is calling the event.</param>
         /// <param name="e">Information about the event.</param>
-        private void bntSearch_Click(object sender, EventArgs e)
+        private void btnSearch_Click(object sender, EventArgs e)
         {
             List<string> servers = ServiceContainer.SQLServerFinder.GetSQLServers();
             // Null means no servers were found. An empty list still opens the search dialog.
@@ -1091,14 +1091,14 @@ namespace SqlRunner
         /// <param name="e">Information about the event.</param>
         private void btnRun_Click(object sender, EventArgs e)
         {
-            SQLRunnerLib.Project.SQLProject perf = controller.RefreshSQLProject(lstFolders, this);
+            SQLRunnerLib.Project.SQLProject project = controller.RefreshSQLProject(lstFolders, this);
 
             // With no folders in the refreshed project, nothing changes and the status stays as it
             // was.
-            if (perf.Folders.Count == 0) return;
+            if (project.Folders.Count == 0) return;
 
-            string pwd = chkTrusted.Checked ? "" : txtUser.Text;
-            controller.WriteProperties(AppSettings, cmbServer.Text, cmbDatabases.Text, pwd);
+            string userId = chkTrusted.Checked ? "" : txtUser.Text;
+            controller.WriteProperties(AppSettings, cmbServer.Text, cmbDatabases.Text, userId);
             Cursor = Cursors.WaitCursor;
             ApplicationStatus = UserInterfaceStatus.Status.Executing;
             // Keeps the project status from before the run, which PrevFolderStatus exposes. The
@@ -1110,7 +1110,7 @@ namespace SqlRunner
             // The counters are zero here, so the bar value of 0 stays valid before Maximum is set
             // on the next lines.
             this.updateCounters();
-            controller.Project = perf;
+            controller.Project = project;
             progressBar.Maximum = controller.TotalFiles();
             controller.runScripts();
             ServiceContainer.Logger.LogMessage("btnRun - formMain-Run thread has started");
@@ -1347,7 +1347,7 @@ namespace SqlRunner
         }
         #endregion
 
-        #region script dispay event handling
+        #region script display event handling
         /// <summary>
         /// Fires when a script item is selected in the tree control.
         /// </summary>
@@ -1446,7 +1446,7 @@ namespace SqlRunner
         /// </summary>
         /// <param name="sender">The object that is calling the event.</param>
         /// <param name="e">Contains information about the event.</param>
-        private void menuItem2_Click(object sender, EventArgs e)
+        private void mnuAbout_Click(object sender, EventArgs e)
         {
             frmAbout dialog = new frmAbout();
             dialog.ShowDialog(this);
@@ -1900,11 +1900,9 @@ namespace SqlRunner
             DialogResult res = MessageBox.Show("Do you want to open the script in notepad?", "Opening script", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
             if (res == DialogResult.Yes)
             {
-                string app = "notepad.exe";
-                string args = path;
                 try
                 {
-                    System.Diagnostics.Process.Start(app, args);
+                    System.Diagnostics.Process.Start("notepad.exe", path);
                 }
                 catch (Exception exc)
                 {
@@ -1988,7 +1986,7 @@ namespace SqlRunner
             // assembly's version. An equal version does nothing.
             bool isOutOfDate = vNum.Version.CompareTo(SQLRunnerLib.VersionCheck.AppVersion.ConvertFromSystemVersion(Assembly.GetExecutingAssembly().GetName().Version)) > 0;
             if (!isOutOfDate) return;
-            checkVersionForm = new frmCheckNewVersion(vNum.MsiUrl, SQLRunnerLib.VersionCheck.AppVersion.TransforToSystemVersion(vNum.Version), vNum.LinkText);
+            checkVersionForm = new frmCheckNewVersion(vNum.MsiUrl, SQLRunnerLib.VersionCheck.AppVersion.TransformToSystemVersion(vNum.Version), vNum.LinkText);
             // Starts a separate message loop for the dialog on the callback thread, which stays
             // occupied until the dialog closes.
             Application.Run(checkVersionForm);

@@ -121,17 +121,17 @@ namespace SqlRunner
 				
 				ArrayList list = new ArrayList(4);
 				
-				RunnerProperty nameField = new RunnerProperty("servername", serverName);
-				list.Add(nameField);
+				RunnerProperty property = new RunnerProperty("servername", serverName);
+				list.Add(property);
 
-				nameField = new RunnerProperty("databasename");
-				list.Add(nameField);
+				property = new RunnerProperty("databasename");
+				list.Add(property);
 
-				nameField = new RunnerProperty("uid");
-				list.Add(nameField);
+				property = new RunnerProperty("uid");
+				list.Add(property);
 
-				nameField = new RunnerProperty("path");
-				list.Add(nameField);
+				property = new RunnerProperty("path");
+				list.Add(property);
 
 				properties.Items = (RunnerProperty[])list.ToArray(typeof(RunnerProperty));
 				
@@ -273,16 +273,14 @@ namespace SqlRunner
 			
 			// Two elements are passed because setComment takes a message and a second argument;
 			// here that second argument is an empty object array.
-			object[] param = new object[]{e.Message, new object[0]};
-			FormInstance.BeginInvoke(addMessageEvent, param);
+			FormInstance.BeginInvoke(addMessageEvent, new object[]{e.Message, new object[0]});
         }
 
 		private void OnScriptExecuted(object sender, SQLServices.Runners.Events.ScriptExecutedEventArgs e)
 		{
 			ServiceContainer.Logger.LogMessage(string.Format("Runner - script {0} was executed", e.FileName));
 			FormInstance.BeginInvoke(scriptRunEvent);
-			object[] args = new object[]{ServiceContainer.EventLogger.AddOk(e.FileName)};
-			FormInstance.BeginInvoke(addLogEvent, args);
+			FormInstance.BeginInvoke(addLogEvent, new object[]{ServiceContainer.EventLogger.AddOk(e.FileName)});
 		}
 
         /// <summary>
@@ -320,8 +318,8 @@ namespace SqlRunner
 			char[] newLine = {'\r', '\n'};
 			for (int i = 0; i < strPhrases.Length; i++)
 			{
-				char[] squere = {'[', ']'};
-				string[] words = strPhrases[i].Split(squere);
+				char[] brackets = {'[', ']'};
+				string[] words = strPhrases[i].Split(brackets);
 				for (int j = 0; j < words.Length; j++)
 				{
 					// A line break goes before every non-empty part except the first. For example,
@@ -355,8 +353,7 @@ namespace SqlRunner
 		{
 			if(_scriptExecution != null && _scriptExecution.IsAlive)
 			{
-				ServiceContainer.Logger.LogMessage(string.Format("Script batch execution was cancelled by the user",
-				                                                 new object[0]), MsgLevel.FATAL);
+				ServiceContainer.Logger.LogMessage("Script batch execution was cancelled by the user", MsgLevel.FATAL);
 				// Interrupt only takes effect once the runner thread blocks, waits or sleeps;
 				// until then scripts may keep running. The UI is set to Cancel right away
 				// regardless.
@@ -369,8 +366,7 @@ namespace SqlRunner
 		{
 			if(_scriptExecution != null && _scriptExecution.IsAlive)
 			{
-				ServiceContainer.Logger.LogMessage(string.Format("Script batch execution was aborted by the application",
-				                                                 new object[0]), MsgLevel.FATAL);
+				ServiceContainer.Logger.LogMessage("Script batch execution was aborted by the application", MsgLevel.FATAL);
                 // Abort raises ThreadAbortException on the runner thread wherever it is, possibly
                 // during a script. Afterwards the folder status is put back to the form's
                 // PrevFolderStatus.

@@ -25,7 +25,7 @@ namespace SQLRunnerDMO
       _dmoDatabase       = _sqlConnection.Database(_databaseName);
     }
 
-    #region ISQLDataBase Members
+    #region ISQLDBConn Members
 
     public string DatabaseName
     {

@@ -14,7 +14,7 @@ namespace SQLRunnerLib.VersionCheck
 
 		public int CompareTo(object obj)
 		{
-			return TransforToSystemVersion(this).CompareTo(TransforToSystemVersion((AppVersion)obj));
+			return TransformToSystemVersion(this).CompareTo(TransformToSystemVersion((AppVersion)obj));
 		}
 
 		public static AppVersion ConvertFromSystemVersion(Version version)
@@ -27,7 +27,7 @@ namespace SQLRunnerLib.VersionCheck
 			return result;
 		}
 
-		public static Version TransforToSystemVersion(AppVersion version)
+		public static Version TransformToSystemVersion(AppVersion version)
 		{
 			return new Version(version.Major, version.Minor, version.Build, version.Revision);
 		}
