@@ -51,7 +51,7 @@ namespace SQLRunner
 				}
 			}
 
-			Application.Run((Form) controller.FormInstance);
+			Application.Run(controller.FormInstance);
 					
 		}
 

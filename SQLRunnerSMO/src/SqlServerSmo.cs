@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Microsoft.SqlServer.Management.Common;
 using Microsoft.SqlServer.Management.Smo;
@@ -119,8 +117,7 @@ namespace SQLRunnerSMO
             {
                 return null;
             }
-            IEnumerable<string> temp = from Database database in SqlServer.Databases select database.Name;
-            return new ArrayList((from s in temp select s).ToArray());
+            return new ArrayList((from Database database in SqlServer.Databases select database.Name).ToArray());
         }
         
 

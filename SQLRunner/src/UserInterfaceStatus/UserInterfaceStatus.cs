@@ -52,7 +52,7 @@ namespace SqlRunner.UserInterfaceStatus
 		{
 			// True only when every bit of status is also set in _flag, e.g. _flag 0b0110 with
 			// status 0b0010 gives true, with status 0b0011 gives false.
-			bool bflag = (_flag & status) == status ? true : false; 
+			bool bflag = (_flag & status) == status;
 			foreach (Component control in _controls)
 			{	
 				Type t = control.GetType();		// Reflection to change properties of toolbar and menu items.

@@ -44,7 +44,7 @@ namespace SqlRunner.controls
 
             set
             {
-                if (value == true)
+                if (value)
                 {
                     // The start time is reset only when the timer is switched on, so switching it
                     // off keeps the last start time.
